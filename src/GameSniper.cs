@@ -57,7 +57,7 @@ public class GameSniper : MonoBehaviour {
 	}
 	
 	private void MakeMedical(){
-		if(GameData.gameState == GameState.GAMESTART){
+		if(GameData.gameState == GameState.GAMEPLAY){
 			// A zero time means the timer has not started; every 10 seconds there is a 4-in-10
 			// chance (6..9) to arm a spawn.
 			if(makeMedicalTime == 0){
@@ -186,7 +186,7 @@ public class GameSniper : MonoBehaviour {
 	}
 	
 	public void FailLevel(){
-		Messenger<int>.Broadcast("switchWeapon", 8);
+		Messenger<int>.Broadcast("switchWeapon", (int)GUNS.NULL);
 		if(GameData.curMode == GameMode.Level){
 			Messenger<string,int>.Broadcast("PopMsg", "Sorry! Past Level Failure.", 2);
 		}else{

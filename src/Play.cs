@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// HUD controller for the play screen: it refreshes labels from GameData and Player, toggles
-/// buttons by sight and hide state, and routes button hits while the game state is GAMESTART.
+/// buttons by sight and hide state, and routes button hits while the game state is GAMEPLAY.
 /// </summary>
 public class Play : MonoBehaviour {
 	
@@ -72,9 +72,8 @@ public class Play : MonoBehaviour {
 	public void DoCameraFovS(){
 		// Small slider jitter under 0.05 is ignored, so the camera FOV is not reset every frame.
 		if(Mathf.Abs(preCameraFovSV - cameraFovS.sliderValue) >= 0.05f){
-			// 37 is a fixed span here, not fovmax - fovmin (45) as used in Start, so the top of
-			// the slider gives 42 rather than 50.
-			GameData.fov = cameraFovS.sliderValue * 37.0f + GameData.fovmin;
+			// The same mapping as in Start: the slider's 0..1 onto fovmin..fovmax.
+			GameData.fov = cameraFovS.sliderValue * (GameData.fovmax-GameData.fovmin) + GameData.fovmin;
 			preCameraFovSV = cameraFovS.sliderValue;
 			Camera.mainCamera.fov = GameData.fov;
 		}
@@ -94,7 +93,7 @@ public class Play : MonoBehaviour {
 			Destroy(gObj.gameObject);
 		}
 		
-		// Ammo for the current gun is saved before the state leaves GAMESTART.
+		// Ammo for the current gun is saved before the state leaves GAMEPLAY.
 		GameData.saveGunBullets();
 		GameData.gameState = GameState.GAMEMENU;
 		switchPage(playObjs, menuObjs);
@@ -104,7 +103,7 @@ public class Play : MonoBehaviour {
 	}
 	
 	void Update () {
-		if(GameData.gameState != GameState.GAMESTART){
+		if(GameData.gameState != GameState.GAMEPLAY){
 			// Clearing bInit makes the gun icons and labels rebuild on the next frame that starts
 			// play.
 			bInit = false;
