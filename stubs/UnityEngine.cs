@@ -293,7 +293,7 @@ public static class Screen {
 	public static int height { get { return 480; } }
 }
 
-public enum KeyCode { None, Escape }
+public enum KeyCode { Escape }
 public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 public struct Touch {

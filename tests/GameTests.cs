@@ -18,31 +18,32 @@ public class GameTests : IDisposable {
 
 	static object Copy(object value) { return value is Array ? ((Array)value).Clone() : value; }
 
-	readonly string saves = Path.Combine(Path.GetTempPath(), "sniper-" + Guid.NewGuid());
+	readonly string folder = Path.Combine(Path.GetTempPath(), "sniper-" + Guid.NewGuid());
 	readonly StringWriter log = new StringWriter();
 
 	public GameTests() {
 		Console.SetError(log);
-		Launch(saves);
+		Launch(Path.Combine(folder, "first"));
 	}
 
 	public void Dispose() {
 		Engine.Clear();
+		Directory.Delete(folder, true);
 	}
 
-	void Launch(string folder) {
+	void Launch(string saves) {
 		Engine.Clear();
 		MessengerInternal.eventTable.Clear();
 		foreach (var first in firstValues)
 			first.Key.SetValue(null, Copy(first.Value));
-		Application.persistentDataPath = folder;
+		Application.persistentDataPath = saves;
 		Program.BuildScene();
 		Engine.Frame();
 	}
 
 	// The next launch starts from a copy of the save file, so all it knows comes from that file.
 	void Relaunch() {
-		string next = saves + "-" + Guid.NewGuid();
+		string next = Path.Combine(folder, Guid.NewGuid().ToString());
 		Directory.CreateDirectory(next);
 		File.Copy(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"), Path.Combine(next, "PlayerPrefs.txt"));
 		Launch(next);
@@ -67,7 +68,7 @@ public class GameTests : IDisposable {
 
 	[Fact]
 	public void LaunchSeedsTheSavesAndRewardsALongAbsence() {
-		string file = File.ReadAllText(Path.Combine(saves, "PlayerPrefs.txt"));
+		string file = File.ReadAllText(Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"));
 		Assert.Contains("coinCount\t1000", file);
 		Assert.Contains("DESERTEAGLEA\tTrue", file);
 		Assert.Contains("level_DefaultMode3\t1", file);
