@@ -45,8 +45,10 @@ public class CameraShake : MonoBehaviour {
         float timer = Time.time;
         while(Time.time - timer <= gap)
         {
-            // Each frame starts again from the stored matrix, so the offsets never build up and
-            // stay within ±0.04.
+            // Each frame starts again from the projection for the current fov, so the zoom is kept
+            // and the offsets never build up and stay within ±0.04.
+            camera.ResetProjectionMatrix();
+            originalProjection = camera.projectionMatrix;
             Matrix4x4 p = originalProjection;
             p.m01 += Mathf.Sin(Time.time * 120) * 0.04f;
             p.m10 += Mathf.Sin(Time.time * 150) * 0.04f;

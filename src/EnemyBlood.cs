@@ -207,6 +207,7 @@ public class EnemyBlood : MonoBehaviour {
         bShowWave = true;
         showWaveSTime = Time.time;
         wave.gameObject.SetActiveRecursively(true);
+        CancelInvoke("changeColor");
         Invoke("changeColor", 0.3f);
     }
 

@@ -143,6 +143,8 @@ public class MonoBehaviour : Component {
 
 	public void Invoke(string methodName, float time) { Engine.invokes.Add(Tuple.Create(this, methodName, Time.time + time)); }
 
+	public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => i.Item1 == this && i.Item2 == methodName); }
+
 	// Runs to the first yield now, then one step a frame after the Updates.
 	public void StartCoroutine(IEnumerator routine) {
 		if (routine.MoveNext()) Engine.coroutines.Add(Tuple.Create(this, routine));

@@ -351,6 +351,7 @@ public class GameTests : IDisposable {
 		Messenger<float>.Broadcast("showEnemyBlood", 0.4f);
 		Messenger<string>.Broadcast("showKillEnemyMsg", "Killed");
 		Messenger<string>.Broadcast("showWave", "Wave 2");
+		Messenger<string>.Broadcast("showWave", "Wave 2");
 		Assert.Equal(0.4f, Program.Find<UISlider>("enemyHealth").sliderValue);
 		float msgY = Program.Find<UILabel>("killMsg").transform.position.y, waveX = Program.Find<UILabel>("wave").transform.position.x;
 		Do("wait 1");
@@ -456,6 +457,12 @@ public class GameTests : IDisposable {
 		Assert.NotEqual(normal.m10, Camera.mainCamera.projectionMatrix.m10);
 		Do("wait 0.2");
 		Assert.Equal(normal, Camera.mainCamera.projectionMatrix);
+
+		Do("tap map1", "tap sight");
+		Matrix4x4 zoomed = Camera.mainCamera.projectionMatrix;
+		Messenger.Broadcast("ShakeCamera");
+		Do("wait 0.1");
+		Assert.Equal(zoomed.m00, Camera.mainCamera.projectionMatrix.m00);
 	}
 
 	[Fact]
