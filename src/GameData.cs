@@ -226,15 +226,15 @@ public class GameData : MonoBehaviour {
 	
 	public static int defensePower = 0;
 	public static string defensePowerStr = "defensePower";
-	public static float defensePowerxs;
+	public static float defensePowerFactor;
 	public static void saveDefensePower(int dp){
 		PreviewLabs.PlayerPrefs.SetInt(defensePowerStr, dp);
 		defensePower = dp;
 		// Damage multiplier falls as defense grows, e.g. 10000 gives 1/(1+1) = 0.5, and it is
 		// floored at 0.3.
-		defensePowerxs = 1.0f/(defensePower*0.0001f+1.0f);
-		if(defensePowerxs <= 0.3f)
-			defensePowerxs = 0.3f;
+		defensePowerFactor = 1.0f/(defensePower*0.0001f+1.0f);
+		if(defensePowerFactor <= 0.3f)
+			defensePowerFactor = 0.3f;
 		FlushAllData();
 	}
 	
@@ -366,9 +366,9 @@ public class GameData : MonoBehaviour {
 		}else{
 			defensePower = PreviewLabs.PlayerPrefs.GetInt(defensePowerStr);
 		}
-		defensePowerxs = 1.0f/(defensePower*0.0001f+1.0f);
-		if(defensePowerxs <= 0.3f)
-			defensePowerxs = 0.3f;
+		defensePowerFactor = 1.0f/(defensePower*0.0001f+1.0f);
+		if(defensePowerFactor <= 0.3f)
+			defensePowerFactor = 0.3f;
 		
 		if(!(PreviewLabs.PlayerPrefs.HasKey(terroristsIntelligentStr))){
 			PreviewLabs.PlayerPrefs.SetFloat(terroristsIntelligentStr,terroristsIntelligent);

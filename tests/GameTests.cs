@@ -515,7 +515,7 @@ public class GameTests : IDisposable {
 		Assert.Equal("Mode:Custom", Text("mode"));
 		Assert.Equal(20, GameData.gCount_CustomMode);
 		Assert.Equal(5, GameData.level_DefaultMode_MAP2);
-		Assert.Equal(0.5, GameData.defensePowerxs, 3);
+		Assert.Equal(0.5, GameData.defensePowerFactor, 3);
 		Assert.Equal(0.7f, GameData.terroristsIntelligent);
 		Assert.Equal(3, GameData.gunsBulletsClip[1]);
 		Assert.True(Shown("AK47Icon"));
