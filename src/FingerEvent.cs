@@ -10,13 +10,13 @@ public class FingerEvent : MonoBehaviour {
     public static float yRotateValue = 0;
     Vector3 rotateVec3;
     public float xS;
-    private float xSS;
+    private float xSBase;
     private bool bFingerMoveEnable = true;
 
     /// <summary>
     /// Scaled in Start from an 800-wide layout: on a 1600-pixel screen, 750 becomes 1500.
     /// </summary>
-    private float xBJ = 750;
+    private float xAimEdge = 750;
 
 	// Use this for initialization
 	void Start () 
@@ -24,9 +24,9 @@ public class FingerEvent : MonoBehaviour {
         // Drag scale relative to an 800-wide layout: on a 1600-pixel screen it is 0.5, so crossing
         // the same share of the screen turns the view by the same amount.
         xS = 800f / Screen.width;
-        xSS = xS;
+        xSBase = xS;
 
-        xBJ *= (Screen.width * 1.0f / 800);
+        xAimEdge *= Screen.width / 800f;
 		
 	}
 	
@@ -67,9 +67,9 @@ public class FingerEvent : MonoBehaviour {
         // Only the first finger is tracked; other fingers are ignored until it lifts.
         if (beginFingerIndex == -1)
         {
-            // A drag that starts right of xBJ aims nothing and blocks aiming until a lift leaves
+            // A drag that starts right of xAimEdge aims nothing and blocks aiming until a lift leaves
             // no finger tracked.
-            if (fingerPos.x > xBJ)
+            if (fingerPos.x > xAimEdge)
             {
                 bFingerMoveEnable = false;
                 return;
@@ -86,7 +86,7 @@ public class FingerEvent : MonoBehaviour {
     {
         // fov * 0.0167 is about 1 at a field of view of 60 (1.002), so a narrower view turns more
         // slowly per pixel.
-        xS = xSS * Camera.mainCamera.fov * 0.0167f * GameData.sensitivityValue;
+        xS = xSBase * Camera.mainCamera.fov * 0.0167f * GameData.sensitivityValue;
 
         float xDelta = -(fingerPos.y - beginFingerPos.y) * xS;
         float yDelta = (fingerPos.x - beginFingerPos.x) * xS;
