@@ -117,11 +117,10 @@ public class GameSniper : MonoBehaviour {
 		
 		GameObject objPlayer = GameObject.Find("_Player");
 		playerController = GameObject.Find("PlayerController").transform;
-		Transform playerControllerT = playerController.transform;
 		Vector3 ev = playerController.eulerAngles;
 		FingerEvent.xRotateValue = 0;
 		FingerEvent.yRotateValue = 0;
-		playerControllerT.eulerAngles = ev;
+		playerController.eulerAngles = ev;
 		
 		// The new weapon takes over the player's pose and the _Player name, then the old one is
 		// destroyed, so later lookups find the new object.

@@ -97,7 +97,6 @@ public class Play : MonoBehaviour {
 		GameData.saveGunBullets();
 		GameData.gameState = GameState.GAMEMENU;
 		switchPage(playObjs, menuObjs);
-		int r = Random.Range(0,10);
 		U3dCallAndroid.showAllAds();
 		Messenger.Broadcast("buttonClick");
 	}
@@ -199,14 +198,14 @@ public class Play : MonoBehaviour {
 			if(Player.bGameOver){
 				return;
 			}
-			// Indices 6 and 7 alternate with each other; any other gun switches to 6, and 7 goes
-			// back to the stored curSelectedAwp.
-			if(GameData.curSelectedGun == 6){
-				Messenger<int>.Broadcast("switchWeapon", 7);
-			}else if(GameData.curSelectedGun == 7){
+			// The P90 switches to the grenades, the grenades go back to the stored curSelectedAwp,
+			// and any other gun switches to the P90.
+			if(GameData.curSelectedGun == (int)GUNS.P90){
+				Messenger<int>.Broadcast("switchWeapon", (int)GUNS.Grenades);
+			}else if(GameData.curSelectedGun == (int)GUNS.Grenades){
 				Messenger<int>.Broadcast("switchWeapon", GameData.curSelectedAwp);
 			}else{
-				Messenger<int>.Broadcast("switchWeapon", 6);
+				Messenger<int>.Broadcast("switchWeapon", (int)GUNS.P90);
 			}
 			// Lets the icons follow the new curSelectedGun on the next frame.
 			bInit = false;
