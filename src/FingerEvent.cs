@@ -67,8 +67,8 @@ public class FingerEvent : MonoBehaviour {
         // Only the first finger is tracked; other fingers are ignored until it lifts.
         if (beginFingerIndex == -1)
         {
-            // A drag that starts right of xAimEdge aims nothing and blocks aiming until a lift leaves
-            // no finger tracked.
+            // A drag that starts right of xAimEdge aims nothing and blocks aiming until a lift
+            // leaves no finger tracked.
             if (fingerPos.x > xAimEdge)
             {
                 bFingerMoveEnable = false;
